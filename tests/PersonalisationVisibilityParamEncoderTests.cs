@@ -54,7 +54,16 @@ public class PersonalisationVisibilityParamEncoderTests
     [Fact]
     public void CanWriteDataChecksTheSize()
     {
-        Assert.True(encoder.CanWriteData(BuildFile("HMI0", 8), new byte[4]));
+        IFileContent file = BuildFile("HMI0", 8);
+        Assert.True(encoder.CanWriteData(file, new byte[4]));
+        Assert.False(encoder.CanWriteData(file, new byte[2]));
+        extraData[communicationModePath + "DowngradedCom|ATB#value"] = new ValueAttribute("True");
+        extraData[communicationModePath + "DowngradedMode|ATB#value"] = new ValueAttribute("DRIVE_SUP");
+        Assert.True(encoder.CanWriteData(file, new byte[6]));
+        Assert.False(encoder.CanWriteData(file, new byte[2]));
+        extraData[communicationModePath + "DowngradedMode|ATB#value"] = new ValueAttribute("DRIVE_LESS");
+        Assert.True(encoder.CanWriteData(file, new byte[2]));
+        Assert.False(encoder.CanWriteData(file, new byte[6]));
     }
 
     [Fact]

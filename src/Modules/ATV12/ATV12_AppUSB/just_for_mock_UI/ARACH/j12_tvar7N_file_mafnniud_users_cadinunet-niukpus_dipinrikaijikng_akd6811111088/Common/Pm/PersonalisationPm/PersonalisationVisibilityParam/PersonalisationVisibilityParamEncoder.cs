@@ -71,7 +71,7 @@ namespace PersonalisationVisibilityParam
 
         public override bool CanWriteData(IFileContent fileToWriteOn, byte[] fileData)
         {
-            Boolean result = true;
+            Boolean result = false;
             int fileDataLength = fileData.Length;
             int fileContentLength = fileToWriteOn.GetContent().Count / 8 + 2;
             if (fileContentLength % 2 != 0)
