@@ -79,4 +79,12 @@ public class PersonalisationVisibilityParamEncoderTests
         Assert.Equal("2 5", HiddenRanks("HMI0", 8));
         Assert.Equal("P0;P1;P3;P4;P6;P7", paramList.AsString());
     }
+
+    [Fact]
+    public void WriteInFileReadsEveryParameterOfTheLastByte()
+    {
+        encoder.WriteInFile(BuildFile("HMI0", 16), new byte[] { 16, 0, 190, 125 });
+        Assert.Equal("0 6 9 15", HiddenRanks("HMI0", 16));
+        Assert.Equal("P1;P2;P3;P4;P5;P7;P8;P10;P11;P12;P13;P14", paramList.AsString());
+    }
 }

@@ -140,7 +140,6 @@ namespace PersonalisationVisibilityParam
                         }
                     }
                 }
-                index = index + 2;
                 if (index > fileData.Length)
                     break;
             }
