@@ -87,4 +87,13 @@ public class PersonalisationVisibilityParamEncoderTests
         Assert.Equal("0 6 9 15", HiddenRanks("HMI0", 16));
         Assert.Equal("P1;P2;P3;P4;P5;P7;P8;P10;P11;P12;P13;P14", paramList.AsString());
     }
+
+    [Fact]
+    public void APartlyFilledLastByteIsEncodedAndWrittenBack()
+    {
+        IFileContent file = BuildFile("HMI0", 5, 1, 3);
+        Assert.Equal(new byte[] { 5, 0, 245, 255 }, encoder.EncodeContent(file));
+        encoder.WriteInFile(file, new byte[] { 5, 0, 229, 255 });
+        Assert.Equal("1 3 4", HiddenRanks("HMI0", 5));
+    }
 }

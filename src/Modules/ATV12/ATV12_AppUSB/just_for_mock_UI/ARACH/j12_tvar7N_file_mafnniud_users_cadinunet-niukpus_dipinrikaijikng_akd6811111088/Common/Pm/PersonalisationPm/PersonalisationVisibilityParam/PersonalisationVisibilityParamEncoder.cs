@@ -30,7 +30,7 @@ namespace PersonalisationVisibilityParam
         public override byte[] EncodeContent(IFileContent fileToEncode)
         {
             IList<FileContentElement> fileContent = fileToEncode.GetContent();
-            int fileSize = fileContent.Count / 8 + 2;
+            int fileSize = (fileContent.Count + 7) / 8 + 2;
             if (fileSize % 2 != 0)
             {
                 fileSize = fileSize + 1;
@@ -73,7 +73,7 @@ namespace PersonalisationVisibilityParam
         {
             Boolean result = false;
             int fileDataLength = fileData.Length;
-            int fileContentLength = fileToWriteOn.GetContent().Count / 8 + 2;
+            int fileContentLength = (fileToWriteOn.GetContent().Count + 7) / 8 + 2;
             if (fileContentLength % 2 != 0)
             {
                 fileContentLength = fileContentLength + 1;
@@ -130,7 +130,7 @@ namespace PersonalisationVisibilityParam
                     ushort fileIndex = ushort.Parse(attributeIndex.AsString());
                     BitField.RetrievePosition(fileIndex, ref index, ref rank, true);
                     index = index + 2;
-                    if (index <= (fileData[0] / 8 + 1))
+                    if (index <= ((fileData[0] + 7) / 8 + 1))
                     {
                         Boolean valeur = !BitField.IsTrue(fileData[index], (byte)rank);
                         if (valeur != hiddenAttribute.AsBoolean())
