@@ -46,13 +46,13 @@ namespace PersonalisationVisibilityParam
             int index = 0;
             int rank = 0;
             string configurationHMIName = PersonalisationCte.GetConfigurationHMIFromFile(fileToEncode.GetName());
-            string paramName = PersonalisationCte.GetAttributeHidden();
+            string hiddenName = PersonalisationCte.GetAttributeHidden();
             string indexName = PersonalisationCte.GetAttributeValRank();
 
             foreach(FileContentElement fileElement in fileContent)
             {
                 IAttribute paramAttribute = fileElement.GetAttribute();
-                IAttribute hiddenAttribute = ParameterTool.GetAttribute(configurationHMIName, paramAttribute.AsString(), paramName, kernel);
+                IAttribute hiddenAttribute = ParameterTool.GetAttribute(configurationHMIName, paramAttribute.AsString(), hiddenName, kernel);
                 IAttribute attributeIndex = ParameterTool.GetAttribute(configurationHMIName, paramAttribute.AsString(), indexName, kernel);
 
 
@@ -114,13 +114,13 @@ namespace PersonalisationVisibilityParam
             int rank = 0;
             Boolean valueHasChanged = false;
             string configurationHMIName = PersonalisationCte.GetConfigurationHMIFromFile(fileToEncode.GetName());
-            string paramName = PersonalisationCte.GetAttributeHidden();
+            string hiddenName = PersonalisationCte.GetAttributeHidden();
             string indexName = PersonalisationCte.GetAttributeValRank();
 
             foreach (FileContentElement fileElement in fileContent)
             {
                 IAttribute paramAttribute = fileElement.GetAttribute();
-                IAttribute hiddenAttribute = ParameterTool.GetAttribute(configurationHMIName, paramAttribute.AsString(), paramName, kernel);
+                IAttribute hiddenAttribute = ParameterTool.GetAttribute(configurationHMIName, paramAttribute.AsString(), hiddenName, kernel);
                 IAttribute attributeIndex = ParameterTool.GetAttribute(configurationHMIName, paramAttribute.AsString(), indexName, kernel);
                 
 
